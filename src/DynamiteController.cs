@@ -20,7 +20,7 @@ public class DynamiteController : ObstacleController {
 
         foreach (SquareController sc in scs){
             // Only NORMAL panels are destroyed; obstacles next to the dynamite are left alone.
-            if (sc != null && sc.GetNumber() != null && sc.GetNumber().Type == NumberController.NUMBER_TYPE.NORMAL)
+            if (sc != null && sc.GetNumber() != null && sc.GetNumber().Type == NumberController.NUMBER_TYPE.NUMBER)
             {
                 gm.DestroyNumber(sc.GetNumber(), false);
             }

@@ -38,7 +38,7 @@ public class ExchangeWithNeighborSquareController : SquareController {
     {
         // Refuses the swap unless both panels are NORMAL; the caller gets false and nothing is
         // queued.
-        if (number == null || number.Type != NumberController.NUMBER_TYPE.NORMAL || nc.Type != NumberController.NUMBER_TYPE.NORMAL) return false;
+        if (number == null || number.Type != NumberController.NUMBER_TYPE.NUMBER || nc.Type != NumberController.NUMBER_TYPE.NUMBER) return false;
 
         if (nc.status == NumberController.NUMBER_STATUS.MOVING)
         {

@@ -234,7 +234,7 @@ public class GameMaster : MonoBehaviour
 
                 foreach (NumberController nc in numbersInBoard)
                 {
-                    if (nc.status != NumberController.STATUS.NONE)
+                    if (nc.status != NumberController.NUMBER_STATUS.NONE)
                     {
                         turnStatus = TURN_STATUS.MOVEING_NUMBER;
                         break;

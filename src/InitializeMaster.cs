@@ -21,7 +21,7 @@ public class InitializeMaster : MonoBehaviour
 		{
 			var iM = FindObjectOfType<ItemMaster>();
 			Item item = iM.GetItemList(Item.ITEM_TYPE.NUMBER_DESIGN)[0];
-			iM.inventory.IncreaseItem(item);
+			iM.inventory.IncreaseItem(item, 1);
 			PlayerPrefs.SetInt("NumberDesign", item.id);
 		}
 

@@ -18,7 +18,7 @@ public class RandomChangeSquareController : SquareController {
     /// </summary>
     public override void SetNumber(NumberController num, bool fromCreateAll = false, bool move = true)
     {
-        if(num != null && !fromCreateAll && num.Type == NumberController.NUMBER_TYPE.NORMAL)
+        if(num != null && !fromCreateAll && num.Type == NumberController.NUMBER_TYPE.NUMBER)
         {
             int changeNum = FindObjectOfType<GameMaster>().GetSetNum();
             // Avoids keeping the same value: adds 1 or 2 (Random.Range int upper bound is

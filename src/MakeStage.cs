@@ -492,7 +492,7 @@ public class MakeStage : MonoBehaviour
 			}
 			if (free)
 			{
-				result = new DefaultSquare(X, Y, type, 0, is_uncovered: false);
+				result = new DefaultSquare(X, Y, type, 0, isTarget: false);
 				break;
 			}
 			X = Random.Range(0, size);

@@ -1,0 +1,8 @@
+/// <summary>
+/// One map of mission stages.
+/// </summary>
+public class Map
+{
+    public string mapId;
+    public Stage[] stages;
+}
