@@ -201,7 +201,7 @@ namespace StandIn
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
 
-        static void Report(Exception e)
+        internal static void Report(Exception e)
         {
             Errors.Add(e);
             Console.Error.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);

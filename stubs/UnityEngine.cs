@@ -40,6 +40,17 @@ namespace UnityEngine
             return (T)(Object)copy.GetComponent(comp.GetType());
         }
 
+        /// <summary>Components of active objects, in the order they were made.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = new List<T>();
+            foreach (var go in Engine.Objects.ToArray())
+                if (!go.doomed && go.activeInHierarchy)
+                    foreach (var c in go.components)
+                        if (c is T t && !c.doomed) found.Add(t);
+            return found.ToArray();
+        }
+
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (var go in Engine.Objects.ToArray())

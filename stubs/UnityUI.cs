@@ -11,20 +11,22 @@ namespace UnityEngine.Events
     /// <summary>Persistent listeners: a target object and the name of the method to call on it.</summary>
     public class UnityEvent
     {
-        readonly List<(Object target, string method)> calls = new List<(Object, string)>();
+        readonly List<(Object target, string method, object[] args)> calls = new List<(Object, string, object[])>();
 
-        public void AddListener(Object target, string method) => calls.Add((target, method));
+        /// <summary>Calls target.method(args) on Invoke, as a listener set in the inspector does.</summary>
+        public void AddListener(Object target, string method, params object[] args) => calls.Add((target, method, args));
 
         public void Invoke()
         {
-            foreach (var (target, method) in calls.ToArray())
-                if (target) target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, Type.EmptyTypes).Invoke(target, null);
+            foreach (var (target, method, args) in calls.ToArray())
+                if (target) target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                    .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
         }
 
         internal UnityEvent Remapped(Func<Object, Object> remap)
         {
             var copy = new UnityEvent();
-            copy.calls.AddRange(calls.Select(c => (remap(c.target), c.method)));
+            copy.calls.AddRange(calls.Select(c => (remap(c.target), c.method, c.args)));
             return copy;
         }
     }
@@ -62,7 +64,8 @@ namespace UnityEngine.UI
         public bool Click()
         {
             if (destroyed || !enabled || !interactable || !gameObject.activeInHierarchy) return false;
-            onClick.Invoke();
+            try { onClick.Invoke(); }
+            catch (System.Reflection.TargetInvocationException e) { Engine.Report(e.InnerException); }
             return true;
         }
     }
