@@ -717,7 +717,7 @@ public class GameMaster : MonoBehaviour
                             RenderLine(num, false);
                             point += GetNorma();
                             listY.AddRange(num);
-                            MakeNumber(squares[col, row].GetNumber().GetNumber()); // ここで数字を作る
+                            MakeNumber(GetNorma()); // ここで数字を作る
                             deleteCount++;
                             comboCount++;
                         }
