@@ -41,6 +41,8 @@ new NormalMapStage(new Conditions(Conditions.CLEAR_TYPE.TARGET, 2,20, new int[] 
         new DefaultSquare(4, 0, DefaultSquare.SQUARE_TYPE.NORMAL_NUMBER,3,true),
         new DefaultSquare(2, 2, DefaultSquare.SQUARE_TYPE.EXCHANGE),
         new DefaultSquare(2, 2, DefaultSquare.SQUARE_TYPE.NORMAL_NUMBER,1),
+        new DefaultSquare(4, 4, DefaultSquare.SQUARE_TYPE.EXCHANGE),
+        new DefaultSquare(4, 4, DefaultSquare.SQUARE_TYPE.STONE,9),
 })),
 //Stage6
 new NormalMapStage(new Conditions(Conditions.CLEAR_TYPE.STONE_BREAK, 1,20, new int[] { 30,60,90 },
@@ -48,6 +50,7 @@ new NormalMapStage(new Conditions(Conditions.CLEAR_TYPE.STONE_BREAK, 1,20, new i
         new DefaultSquare(2, 2, DefaultSquare.SQUARE_TYPE.STONE,3,true),
         new DefaultSquare(4, 4, DefaultSquare.SQUARE_TYPE.DYNAMITE,3),
         new DefaultSquare(3, 3, DefaultSquare.SQUARE_TYPE.NORMAL_NUMBER,4),
+        new DefaultSquare(4, 3, DefaultSquare.SQUARE_TYPE.STONE,5),
 })),
 //Stage7
 new NormalMapStage(new Conditions(Conditions.CLEAR_TYPE.DELETE_COUNT, 3,20, new int[] { 30,60,90 },
