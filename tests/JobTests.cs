@@ -11,11 +11,11 @@ public class JobTests : GameTest
     public void FirstLaunchPlaysTheTutorialStageToItsClear()
     {
         Start("init");
-        Do("wait 5");
+        Do("wait 3", "tap");
         Assert.Equal("stageMain", Engine.ActiveScene);
         Assert.True(Find<StageGameMaster>().tutorialPanel.activeSelf);
         Assert.False(Gm.isPlaying);
-        Do("tap");
+        Do("wait 2", "tap");
         Assert.True(Gm.isPlaying);
         PlayTutorialStage();
         Assert.True(Find<StageGameMaster>().clearPanel.activeSelf);
@@ -119,16 +119,20 @@ public class JobTests : GameTest
         PlayerPrefs.SetInt("Tutorial", 1);
         Start("init");
         Do("wait 0.1", "choose boardSize 0", "press start", "wait 1.5");
-        Erase(0, 0);
+        // A cross: 19 points and a coin.
+        Place(1, 0, 4, 0.6f);
+        Place(0, 1, 4, 0.6f);
+        Place(0, 0, 2, 3f);
         for (int i = 0; i < 16; i++) Place(i % 4, i / 4, 50, 0.6f);
         Assert.True(Gm.isFinished);
         Assert.True(Gm.finishPanel.activeSelf);
-        Assert.Equal(6, PlayerPrefs.GetInt("HighScore0_4"));
-        Assert.Equal("6", Gm.resultBestText.text);
+        Assert.Equal(19, PlayerPrefs.GetInt("HighScore0_4"));
+        Assert.Equal("19", Gm.resultBestText.text);
+        Assert.Equal(1, PlayerPrefs.GetInt("CoinCount"));
         Assert.False(PlayerPrefs.HasKey("Save"));
-        Assert.Contains("[analytics] post_score character=0 level=1 score=6", Printed);
+        Assert.Contains("[analytics] post_score character=0 level=1 score=19", Printed);
         Assert.Contains("[analytics] HighScore", Printed);
-        Assert.Contains("[leaderboard] report 6 to ''", Printed);
+        Assert.Contains("[leaderboard] report 19 to ''", Printed);
     }
 
     [Fact]

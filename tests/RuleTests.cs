@@ -14,7 +14,7 @@ public class RuleTests : GameTest
         Place(1, 0, 4, 0.6f);
         Place(0, 1, 4, 0.6f);
         Assert.Equal(8, Num(1, 0) + Num(0, 1));
-        Place(0, 0, 2, 2.5f);
+        Place(0, 0, 2, 3f);
         Assert.Equal(0, Num(0, 0) + Num(1, 0) + Num(0, 1));
         // Two lines of 6, and the cross bonus 7; a single wave is no combo.
         Assert.Equal(19, Gm.GetScore());
@@ -77,6 +77,8 @@ public class RuleTests : GameTest
         Place(2, 2, 2);
         Assert.InRange(Num(2, 2), 3, 4);
         Assert.Equal(1, PlayerPrefs.GetInt("GimmickTutorialRANDOM_CHANGE"));
+        Stage(2);
+        Assert.False(Find<GimmickTutorial>().tutorialPanel.activeSelf);
     }
 
     [Fact]
