@@ -17,7 +17,7 @@ namespace StandIn
         /// <summary>What the game's scripts threw; Unity logs these and plays on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
         public static string ActiveScene = string.Empty;
-        public static int Frame;
+        internal static int Frame;
 
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
@@ -25,7 +25,7 @@ namespace StandIn
         internal static bool Loading, BuildingPrefab;
         static readonly List<(float time, Object owner, Action act)> timed = new List<(float, Object, Action)>();
         static readonly List<Object> doomed = new List<Object>();
-        static string pendingScene;
+        static string pendingScene, asyncScene;
         static AsyncOperation pendingAsync;
         static Dictionary<FieldInfo, object> statics;
 
@@ -66,7 +66,6 @@ namespace StandIn
             asyncScene = name;
             return pendingAsync;
         }
-        static string asyncScene;
 
         static void LoadNow(string name)
         {
@@ -105,7 +104,7 @@ namespace StandIn
             {
                 if (Time.time < t.time - 0.0001f) continue;
                 timed.Remove(t);
-                if (t.owner && !t.owner.destroyed)
+                if (t.owner)
                     try { t.act(); } catch (Exception e) { Report(e); }
             }
             foreach (var o in doomed.ToArray()) Kill(o);
@@ -133,10 +132,10 @@ namespace StandIn
         }
 
         /// <summary>Calls the method on the object's scripts later, as an animation event does.</summary>
-        public static void CallLater(Component owner, string method, float delay) =>
+        internal static void CallLater(Component owner, string method, float delay) =>
             timed.Add((Time.time + delay, owner, () => { if (owner.gameObject.activeInHierarchy) SendMessage(owner.gameObject, method); }));
 
-        public static void SendMessage(GameObject go, string method)
+        static void SendMessage(GameObject go, string method)
         {
             foreach (var c in go.components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) Call(mb, method);
@@ -301,7 +300,7 @@ namespace StandIn
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.Attributes.HasFlag(FieldAttributes.NotSerialized) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }

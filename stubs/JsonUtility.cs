@@ -19,7 +19,7 @@ namespace UnityEngine
         static IEnumerable<FieldInfo> Fields(Type t)
         {
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) yield return f;
+                if (!f.Attributes.HasFlag(FieldAttributes.NotSerialized) && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) yield return f;
         }
 
         static object New(Type t) =>

@@ -100,14 +100,13 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
-    /// <summary>Silent: it only keeps what it was asked to play.</summary>
+    /// <summary>Silent.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool isPlaying { get; private set; }
         public void PlayOneShot(AudioClip clip) { }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class LineRenderer : Renderer

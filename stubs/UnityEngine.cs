@@ -81,7 +81,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public override string name { get; set; }
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name = "GameObject")
         {
@@ -133,18 +132,6 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type) => components.Find(c => type.IsInstanceOfType(c) && !c.destroyed);
-
-        public T GetComponentInChildren<T>() where T : class
-        {
-            var own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (var child in transform.children)
-            {
-                var found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -154,7 +141,6 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -174,8 +160,6 @@ namespace UnityEngine
             var args = m.GetParameters().Length == 1 ? new[] { value } : null;
             return StartCoroutine((IEnumerator)m.Invoke(this, args));
         }
-
-        public void StopAllCoroutines() => Engine.Coroutines.RemoveAll(c => c.owner == this);
     }
 
     public class Transform : Component
@@ -186,10 +170,9 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Quaternion localRotation = Quaternion.identity;
 
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent => parentT;
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 
