@@ -1582,6 +1582,7 @@ public class GameMaster : MonoBehaviour
     private void Initialize()
     {
         score = 0;
+        coin = 0;
         isHighScore = false;
         playTime = 0;
         InitializeBoard();

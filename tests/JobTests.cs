@@ -152,9 +152,11 @@ public class JobTests : GameTest
     public void UndoChangeAndAddAfterTheRewardedVideo()
     {
         Endless();
+        Gm.GetCoin(3);
         Place(0, 0, 50);
         Place(1, 1, 51);
         Do("press undo", "wait 0.1");
+        Assert.Equal("3", Gm.coinText.text);
         Assert.Equal(50, Num(0, 0));
         Assert.Equal(0, Num(1, 1));
         Assert.Single(Saves.saves);
