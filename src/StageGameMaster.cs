@@ -137,6 +137,9 @@ public class StageGameMaster : GameMaster
         // before the board and save data are applied.
         DispCondition();
 
+        // Stars already earned are read before a resumed save is applied, so they are not paid again.
+        preStarCount = GetPreStarCount();
+
         base.Start();
 
         //自然クリアのレベル調整
@@ -155,10 +158,6 @@ public class StageGameMaster : GameMaster
 
         SetStarCount();
         DispStar();
-
-        // Stars already earned are read after the first SetStarCount, so that first call compares
-        // against 0 and can award star coins before the saved count is known.
-        preStarCount = GetPreStarCount();
     }
 
     /// <summary>
@@ -786,6 +785,8 @@ public class StageGameMaster : GameMaster
         // state.
         InitializeDeleteIcons();
         DispDeleteCountAllCount();
+        // The restored coins already hold the star coins of the restored score.
+        preStarCount = Math.Max(GetPreStarCount(), Array.FindLastIndex(stage.conditions.starPoints, p => score >= p) + 1);
         SetStarCount();
         DispStar();
         DispTurnLimit();
