@@ -271,7 +271,6 @@ public class MakeStage : MonoBehaviour
 						squares.Add(exchangeSquare);
 					}
 					Random.Range(0, 4);
-					squares.Add(GetXY(ref X, ref Y, DefaultSquare.SQUARE_TYPE.EXCHANGE));
 					text += "        new DefaultSquare(" + X + ", " + Y + ", DefaultSquare.SQUARE_TYPE.EXCHANGE),\n";
 				}
 			}
