@@ -54,7 +54,5 @@ public class Home : MonoBehaviour
     {
         yield return new WaitForSeconds(0.3f);
         SceneManager.LoadScene("Title");
-        //広告の呼び出し
-        GoogleMobileAdManager.ShowInterstitial();
     }
 }
