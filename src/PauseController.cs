@@ -25,6 +25,7 @@ public class PauseController : MonoBehaviour
     /// </summary>
     public void Pause()
     {
+        StopAllCoroutines();
         FindObjectOfType<MainController>().escapeEvent = Close;
         pausePanel.SetActive(true);
         FindObjectOfType<GameMaster>().isPlaying = false;

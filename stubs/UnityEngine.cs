@@ -160,6 +160,8 @@ namespace UnityEngine
             var args = m.GetParameters().Length == 1 ? new[] { value } : null;
             return StartCoroutine((IEnumerator)m.Invoke(this, args));
         }
+
+        public void StopAllCoroutines() => Engine.Coroutines.ForEach(c => { if (c.owner == this) c.done = true; });
     }
 
     public class Transform : Component
