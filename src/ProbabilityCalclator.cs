@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public static class ProbabilityCalclator
@@ -15,9 +16,9 @@ public static class ProbabilityCalclator
 	public static bool DetectFromPercent(float percent)
 	{
 		int decimalPlaces = 0;
-		if (percent.ToString().IndexOf(".") > 0)
+		if (percent.ToString(CultureInfo.InvariantCulture).IndexOf(".") > 0)
 		{
-			decimalPlaces = percent.ToString().Split('.')[1].Length;
+			decimalPlaces = percent.ToString(CultureInfo.InvariantCulture).Split('.')[1].Length;
 		}
 		int pow = (int)Mathf.Pow(10, decimalPlaces);
 		int maxPercent = 100 * pow;
