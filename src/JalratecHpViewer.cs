@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class JalratecHpViewer : MonoBehaviour
 {
-    public JalratecHpViewer()
-    {
-    }
-
     void Start()
     {
 

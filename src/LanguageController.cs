@@ -3,10 +3,6 @@ using UnityEngine.SceneManagement;
 
 public class LanguageController : MonoBehaviour
 {
-    public LanguageController()
-    {
-    }
-
     void Start()
     {
 

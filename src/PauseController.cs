@@ -6,10 +6,6 @@ public class PauseController : MonoBehaviour
 {
     public GameObject pausePanel;
 
-    public PauseController()
-    {
-    }
-
     /// <summary>
     /// Registers Pause as the escape handler and starts hidden; needs a MainController in the
     /// scene.

@@ -5,10 +5,6 @@ using GooglePlayGames.BasicApi;
 
 public class RankingController : MonoBehaviour
 {
-    public RankingController()
-    {
-    }
-
     void Start()
     {
 
