@@ -264,7 +264,7 @@ public class GameMaster : MonoBehaviour
         autoMovingNum = waitSquars[no].GetNumber();
 
         // 空いているスクエア
-        var emptySquares = Array.FindAll<SquareController>(squares.Cast<SquareController>().ToArray(), c => c.GetNumber() == null);
+        var emptySquares = Array.FindAll(squares.Cast<SquareController>().ToArray(), c => c.GetNumber() == null);
         // 使う空きスクエアを決める
         int targetSCNumber = UnityEngine.Random.Range(0, emptySquares.Length);
 
@@ -335,7 +335,7 @@ public class GameMaster : MonoBehaviour
 
         int no = UnityEngine.Random.Range(0, tempSc.Length);
 
-        GameObject obs = Instantiate(obstacle) as GameObject;
+        GameObject obs = Instantiate(obstacle);
         obs.transform.SetParent(tempSc[no].transform, false);
         obs.transform.localScale = Vector2.one;
 
@@ -927,7 +927,7 @@ public class GameMaster : MonoBehaviour
 
     private SquareController GetNextSquare(int nextX, int nextY)
     {
-        return Array.Find<SquareController>(squares.Cast<SquareController>().ToArray(), c => (c.X == nextX) && (c.Y == nextY));
+        return Array.Find(squares.Cast<SquareController>().ToArray(), c => (c.X == nextX) && (c.Y == nextY));
     }
 
     // 得点を計算
@@ -1041,7 +1041,7 @@ public class GameMaster : MonoBehaviour
         {
             for (int col = 0; col < colCount; col++)
             {
-                GameObject newSq = Instantiate<GameObject>(square) as GameObject;
+                GameObject newSq = Instantiate(square);
                 // スクエアの大きさ取得
                 Vector2 sqareSize = newSq.GetComponent<BoxCollider2D>().size;
                 newSq.transform.localScale = new Vector2(scale, scale); // スケールを変える

@@ -378,22 +378,22 @@ public class MakeStage : MonoBehaviour
 	/// </summary>
 	private bool CheckAroundExchange(int X, int Y)
 	{
-		DefaultSquare defaultSquare = squares.Find((DefaultSquare c) => c.X == X + 1 && c.Y == Y);
+		DefaultSquare defaultSquare = squares.Find(c => c.X == X + 1 && c.Y == Y);
 		if (defaultSquare != null && defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == 2)
 		{
 			return false;
 		}
-		defaultSquare = squares.Find((DefaultSquare c) => c.X == X - 1 && c.Y == Y);
+		defaultSquare = squares.Find(c => c.X == X - 1 && c.Y == Y);
 		if (defaultSquare != null && defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == 3)
 		{
 			return false;
 		}
-		defaultSquare = squares.Find((DefaultSquare c) => c.X == X && c.Y == Y + 1);
+		defaultSquare = squares.Find(c => c.X == X && c.Y == Y + 1);
 		if (defaultSquare != null && ((defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == 1) || defaultSquare.type == DefaultSquare.SQUARE_TYPE.FALL))
 		{
 			return false;
 		}
-		defaultSquare = squares.Find((DefaultSquare c) => c.X == X && c.Y == Y - 1);
+		defaultSquare = squares.Find(c => c.X == X && c.Y == Y - 1);
 		if (defaultSquare != null && defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == 0)
 		{
 			return false;
@@ -403,22 +403,22 @@ public class MakeStage : MonoBehaviour
 
 	private bool CheckAroundStone(int X, int Y)
 	{
-		DefaultSquare defaultSquare = squares.Find((DefaultSquare c) => c.X == X + 1 && c.Y == Y);
+		DefaultSquare defaultSquare = squares.Find(c => c.X == X + 1 && c.Y == Y);
 		if (defaultSquare != null && defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == 2)
 		{
 			return false;
 		}
-		defaultSquare = squares.Find((DefaultSquare c) => c.X == X - 1 && c.Y == Y);
+		defaultSquare = squares.Find(c => c.X == X - 1 && c.Y == Y);
 		if (defaultSquare != null && defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == 3)
 		{
 			return false;
 		}
-		defaultSquare = squares.Find((DefaultSquare c) => c.X == X && c.Y == Y + 1);
+		defaultSquare = squares.Find(c => c.X == X && c.Y == Y + 1);
 		if (defaultSquare != null && ((defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == 1) || defaultSquare.type == DefaultSquare.SQUARE_TYPE.FALL))
 		{
 			return false;
 		}
-		defaultSquare = squares.Find((DefaultSquare c) => c.X == X && c.Y == Y - 1);
+		defaultSquare = squares.Find(c => c.X == X && c.Y == Y - 1);
 		if (defaultSquare != null && defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == 0)
 		{
 			return false;
@@ -454,7 +454,7 @@ public class MakeStage : MonoBehaviour
 			v = 2;
 			break;
 		}
-		DefaultSquare defaultSquare = squares.Find((DefaultSquare c) => c.X == X + tempX && c.Y == Y + tempY);
+		DefaultSquare defaultSquare = squares.Find(c => c.X == X + tempX && c.Y == Y + tempY);
 		if (defaultSquare != null && ((direct == 0 && defaultSquare.type == DefaultSquare.SQUARE_TYPE.FALL) || defaultSquare.type == DefaultSquare.SQUARE_TYPE.EXCHANGE || (defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == v) || defaultSquare.type == DefaultSquare.SQUARE_TYPE.NOT_BREAK_STONE))
 		{
 			return false;

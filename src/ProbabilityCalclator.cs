@@ -31,7 +31,7 @@ public static class ProbabilityCalclator
 		Dictionary<T, float> copiedDict = new Dictionary<T, float>();
 		foreach(var kvp in targetDict)
 		{
-			copiedDict.Add(kvp.Key, (float)kvp.Value);
+			copiedDict.Add(kvp.Key, kvp.Value);
 		}
 		return DetermineFromDict<T>(copiedDict);
 	}
