@@ -420,9 +420,8 @@ public class GameMaster : MonoBehaviour
     protected virtual bool Judge()
     {
 
-        var tempSc = squares;
-        int width = tempSc.GetLength(0);
-        int height = tempSc.GetLength(1);
+        int width = squares.GetLength(0);
+        int height = squares.GetLength(1);
         SquareController sc;
         for (int x = 0; x < width; ++x)
         {
@@ -430,7 +429,7 @@ public class GameMaster : MonoBehaviour
             {
 
 
-                sc = tempSc[x, y];
+                sc = squares[x, y];
                 if (!sc.GetNumber()) return true;
             }
         }
@@ -666,16 +665,15 @@ public class GameMaster : MonoBehaviour
         int point = 0;
 
 
-        var tempSc = squares;
-        int width = tempSc.GetLength(0);
-        int height = tempSc.GetLength(1);
+        int width = squares.GetLength(0);
+        int height = squares.GetLength(1);
         SquareController x;
         for (int row_idx = 0; row_idx < width; ++row_idx)
         {
             for (int col_idx = 0; col_idx < height; ++col_idx)
             {
 
-                x = tempSc[row_idx, col_idx];
+                x = squares[row_idx, col_idx];
                 if (x.GetNumber())
                 {
                     x.GetNumber().CheckedXInAllCheck = false;
@@ -1048,16 +1046,15 @@ public class GameMaster : MonoBehaviour
                 // ポジション算出
                 Vector2 pos = originSquPos;
 
-                int column = col % colCount;//変数columnに列番号を格納する
-                pos.x += (oneSquare + squareOffset) * column;
+                pos.x += (oneSquare + squareOffset) * col;
                 pos.y += (oneSquare + squareOffset) * row;
 
                 newSq.transform.localPosition = pos;
-                newSq.name = "Square_" + column + "_" + row;
+                newSq.name = "Square_" + col + "_" + row;
 
                 newSq.transform.SetParent(board.transform);
 
-                newSq.GetComponent<SquareController>().X = column;
+                newSq.GetComponent<SquareController>().X = col;
                 newSq.GetComponent<SquareController>().Y = row;
 
 
@@ -1223,8 +1220,7 @@ public class GameMaster : MonoBehaviour
 
     public List<NumberController> GetNumbers(NumberController.NUMBER_TYPE type)
     {
-        List<NumberController> list = numbersInBoard.FindAll(c => c.Type == type);
-        return list;
+        return numbersInBoard.FindAll(c => c.Type == type);
     }
 
     protected virtual void MakeNumber(int num)
@@ -1436,10 +1432,7 @@ public class GameMaster : MonoBehaviour
 
         if (norma < 3) norma = 3;
 
-        int num = 0;
-        num = UnityEngine.Random.Range(1, norma + 1);
-
-        return num;
+        return UnityEngine.Random.Range(1, norma + 1);
 
     }
 
@@ -1614,8 +1607,7 @@ public class GameMaster : MonoBehaviour
     {
 
         SaveGroup sg = null;
-        string sd = "";
-        sd = PlayerPrefs.GetString("Save", string.Empty);
+        string sd = PlayerPrefs.GetString("Save", string.Empty);
         if (sd != string.Empty)
         {
             sg = JsonUtility.FromJson<SaveGroup>(sd);

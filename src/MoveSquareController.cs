@@ -115,7 +115,7 @@ public class MoveSquareController : SquareController {
                 res = gm.GetSquare(this.X, this.Y - 1);
                 break;
             case DIRECT.RIGHT:
-                res = gm.GetSquare(this.X + 1, this.Y); ;
+                res = gm.GetSquare(this.X + 1, this.Y);
                 break;
             case DIRECT.LEFT:
                 res = gm.GetSquare(this.X - 1, this.Y);

@@ -549,7 +549,6 @@ public class StageGameMaster : GameMaster
     private IEnumerator LeftTurnCountBonus(Animator clearPanel) 
     {
         int point = 0;
-        WaitForSeconds wfs = new WaitForSeconds(0.03f);
         AudioSource pointSe = GetComponent<AudioSource>();
         pointSe.Play();
         // Each leftover move adds 10 points in chunks of p plus the remainder f. At 60 fps, p =
@@ -567,14 +566,12 @@ public class StageGameMaster : GameMaster
             int p = Mathf.FloorToInt(point * Time.deltaTime * 3) + 1; 
             // 割り切れなかった端数
             int f = point % p; 
-            int total = 0; 
             for (int j = 0; j < point / p; j++)
             {
                 if (!skipBonusCounting)
                 {
                     yield return null;
                 }
-                total += p;
                 // GetPoint refreshes the stars, so stars earned from the bonus also pay coins.
                 GetPoint(p);
             }
@@ -987,15 +984,14 @@ public class StageGameMaster : GameMaster
     {
         bool result = false;
 
-        SquareController[,] allSc = squares;
-        int xLen = allSc.GetLength(0);
-        int yLen = allSc.GetLength(1);
+        int xLen = squares.GetLength(0);
+        int yLen = squares.GetLength(1);
         SquareController sc;
         for (int x = 0; x < xLen; x++)
         {
             for (int y = 0; y < yLen; y++)
             {
-                sc = allSc[x, y];
+                sc = squares[x, y];
                 // Every cell is assumed non-null.
                 if (sc.GetType() == typeof(MoveSquareController))
                 {
