@@ -302,8 +302,8 @@ public class GameMaster : MonoBehaviour
 
     private void CreateNumbers()
     {
-        SquareController[] tempSc = Array.FindAll(reserveSquare, c => c.GetNumber() != null);
-        if (tempSc.Length > 0) return;
+        SquareController[] filledSquares = Array.FindAll(reserveSquare, c => c.GetNumber() != null);
+        if (filledSquares.Length > 0) return;
 
         for (int i = 0; i < reserveSquare.Length; i++)
         {
@@ -328,15 +328,15 @@ public class GameMaster : MonoBehaviour
     {
         yield return new WaitForSeconds(breakNumberTime + 0.3f); // 消えるのを待って
 
-        var tempSc = Array.FindAll(squares.Cast<SquareController>().ToArray(), c => c.GetNumber() == null && c.GetType().Equals(typeof(SquareController)));
+        var emptySquares = Array.FindAll(squares.Cast<SquareController>().ToArray(), c => c.GetNumber() == null && c.GetType().Equals(typeof(SquareController)));
 
-        if (tempSc.Length == 0) yield break;
+        if (emptySquares.Length == 0) yield break;
 
 
-        int no = UnityEngine.Random.Range(0, tempSc.Length);
+        int no = UnityEngine.Random.Range(0, emptySquares.Length);
 
         GameObject obs = Instantiate(obstacle);
-        obs.transform.SetParent(tempSc[no].transform, false);
+        obs.transform.SetParent(emptySquares[no].transform, false);
         obs.transform.localScale = Vector2.one;
 
         obs.GetComponent<BoxCollider2D>().enabled = false;
@@ -352,11 +352,11 @@ public class GameMaster : MonoBehaviour
         nc.IsDraggable = false;
         nc.Type = NumberController.NUMBER_TYPE.OBSTACLE;
         nc.SetNumber(UnityEngine.Random.Range(obsNumMin, val + 1)); // 数字をセット
-        nc.X = tempSc[no].X;
-        nc.Y = tempSc[no].Y;
+        nc.X = emptySquares[no].X;
+        nc.Y = emptySquares[no].Y;
 
         numbersInBoard.Add(nc);
-        tempSc[no].SetNumber(nc);
+        emptySquares[no].SetNumber(nc);
 
         if (!PlayerPrefs.HasKey("GimmickTutorial" + DefaultSquare.SQUARE_TYPE.STONE.ToString()) && !isFinished)
         {
@@ -575,8 +575,8 @@ public class GameMaster : MonoBehaviour
     {
         if (sc.GetNumber().CheckedXInAllCheck) return null;
 
-        List<SquareController> num = new List<SquareController>();
-        num.Add(sc);
+        List<SquareController> line = new List<SquareController>();
+        line.Add(sc);
         int originX = sc.X;
 
         var col = colCount;
@@ -587,7 +587,7 @@ public class GameMaster : MonoBehaviour
             var next = GetNextSquare(x, sc.Y);
             if (next.GetNumber() && next.GetNumber().Type == NumberController.NUMBER_TYPE.NUMBER)
             {
-                num.Add(next);
+                line.Add(next);
             }
             else
             {
@@ -598,7 +598,7 @@ public class GameMaster : MonoBehaviour
 
         // つながっているのを足していく
         int sum = 0;
-        foreach (SquareController sqr in num)
+        foreach (SquareController sqr in line)
         {
             sum += sqr.GetNumber().GetNumber();
             sqr.GetNumber().CheckedXInAllCheck = true;
@@ -606,7 +606,7 @@ public class GameMaster : MonoBehaviour
 
         if (sum == GetNorma())
         {
-            return num;
+            return line;
         }
 
         return null;
@@ -617,8 +617,8 @@ public class GameMaster : MonoBehaviour
     {
         if (sc.GetNumber().CheckedYInAllCheck) return null;
 
-        List<SquareController> num = new List<SquareController>();
-        num.Add(sc);
+        List<SquareController> line = new List<SquareController>();
+        line.Add(sc);
         int originY = sc.Y;
         var col = colCount;
 
@@ -628,7 +628,7 @@ public class GameMaster : MonoBehaviour
             var next = GetNextSquare(sc.X, y);
             if (next.GetNumber() && next.GetNumber().Type == NumberController.NUMBER_TYPE.NUMBER)
             {
-                num.Add(next);
+                line.Add(next);
             }
             else
             {
@@ -639,7 +639,7 @@ public class GameMaster : MonoBehaviour
 
         // つながっているのを足していく
         int sum = 0;
-        foreach (SquareController sqr in num)
+        foreach (SquareController sqr in line)
         {
             sum += sqr.GetNumber().GetNumber();
             // チェック済の目印
@@ -648,7 +648,7 @@ public class GameMaster : MonoBehaviour
 
         if (sum == GetNorma())
         {
-            return num;
+            return line;
         }
 
         return null;
@@ -660,24 +660,24 @@ public class GameMaster : MonoBehaviour
 
         List<SquareController> listX = new List<SquareController>();
         List<SquareController> listY = new List<SquareController>();
-        List<SquareController> destroyNum = new List<SquareController>();
+        List<SquareController> destroySquares = new List<SquareController>();
 
         int point = 0;
 
 
         int width = squares.GetLength(0);
         int height = squares.GetLength(1);
-        SquareController x;
-        for (int row_idx = 0; row_idx < width; ++row_idx)
+        SquareController square;
+        for (int x = 0; x < width; ++x)
         {
-            for (int col_idx = 0; col_idx < height; ++col_idx)
+            for (int y = 0; y < height; ++y)
             {
 
-                x = squares[row_idx, col_idx];
-                if (x.GetNumber())
+                square = squares[x, y];
+                if (square.GetNumber())
                 {
-                    x.GetNumber().CheckedXInAllCheck = false;
-                    x.GetNumber().CheckedYInAllCheck = false;
+                    square.GetNumber().CheckedXInAllCheck = false;
+                    square.GetNumber().CheckedYInAllCheck = false;
                 }
             }
         }
@@ -694,13 +694,13 @@ public class GameMaster : MonoBehaviour
                     if (!listX.Exists(c => c == squares[col, row]))
                     {
 
-                        var num = CheckX(squares[col, row]);
+                        var line = CheckX(squares[col, row]);
                         // チェク終わり後数字が繋がってたら加える
-                        if (num != null)
+                        if (line != null)
                         {
-                            RenderLine(num, true);
+                            RenderLine(line, true);
                             point += GetNorma();
-                            listX.AddRange(num);
+                            listX.AddRange(line);
                             MakeNumber(GetNorma()); // ここで数字を作る
                             deleteCount++;
                             comboCount++;
@@ -709,12 +709,12 @@ public class GameMaster : MonoBehaviour
 
                     if (!listY.Exists(c => c == squares[col, row]))
                     {
-                        var num = CheckY(squares[col, row]);
-                        if (num != null && num.Count != 1)
+                        var line = CheckY(squares[col, row]);
+                        if (line != null && line.Count != 1)
                         {
-                            RenderLine(num, false);
+                            RenderLine(line, false);
                             point += GetNorma();
-                            listY.AddRange(num);
+                            listY.AddRange(line);
                             MakeNumber(GetNorma()); // ここで数字を作る
                             deleteCount++;
                             comboCount++;
@@ -736,15 +736,15 @@ public class GameMaster : MonoBehaviour
             }
         }
 
-        destroyNum.AddRange(listX);
-        destroyNum.AddRange(listY);
+        destroySquares.AddRange(listX);
+        destroySquares.AddRange(listY);
 
 
-        if (destroyNum.Count > 0)
+        if (destroySquares.Count > 0)
         {
-            DamageNextObstract(destroyNum);
+            DamageNextObstract(destroySquares);
             // 列を消す
-            BreakNumber(destroyNum);
+            BreakNumber(destroySquares);
         }
 
 

@@ -427,35 +427,35 @@ public class MakeStage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Directions 0 to 3 step Y+1, Y-1, X-1 and X+1; v is the opposite direction, so two move
-	/// squares facing each other are rejected.
+	/// Directions 0 to 3 step Y+1, Y-1, X-1 and X+1; two move squares facing each other are
+	/// rejected.
 	/// </summary>
 	private bool CheckDirect(int X, int Y, int direct, int i)
 	{
-		int tempX = 0;
-		int tempY = 0;
-		int v = 0;
+		int stepX = 0;
+		int stepY = 0;
+		int oppositeDirect = 0;
 		switch (direct)
 		{
 		case 0:
-			tempY = 1;
-			v = 1;
+			stepY = 1;
+			oppositeDirect = 1;
 			break;
 		case 1:
-			tempY = -1;
-			v = 0;
+			stepY = -1;
+			oppositeDirect = 0;
 			break;
 		case 2:
-			tempX = -1;
-			v = 3;
+			stepX = -1;
+			oppositeDirect = 3;
 			break;
 		case 3:
-			tempX = 1;
-			v = 2;
+			stepX = 1;
+			oppositeDirect = 2;
 			break;
 		}
-		DefaultSquare defaultSquare = squares.Find(c => c.X == X + tempX && c.Y == Y + tempY);
-		if (defaultSquare != null && ((direct == 0 && defaultSquare.type == DefaultSquare.SQUARE_TYPE.FALL) || defaultSquare.type == DefaultSquare.SQUARE_TYPE.EXCHANGE || (defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == v) || defaultSquare.type == DefaultSquare.SQUARE_TYPE.NOT_BREAK_STONE))
+		DefaultSquare defaultSquare = squares.Find(c => c.X == X + stepX && c.Y == Y + stepY);
+		if (defaultSquare != null && ((direct == 0 && defaultSquare.type == DefaultSquare.SQUARE_TYPE.FALL) || defaultSquare.type == DefaultSquare.SQUARE_TYPE.EXCHANGE || (defaultSquare.type == DefaultSquare.SQUARE_TYPE.MOVE && defaultSquare.value == oppositeDirect) || defaultSquare.type == DefaultSquare.SQUARE_TYPE.NOT_BREAK_STONE))
 		{
 			return false;
 		}

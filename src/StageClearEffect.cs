@@ -11,7 +11,7 @@ public class StageClearEffect : MonoBehaviour {
 
 
     /// <summary>
-    /// Private and only called by name, presumably as an animation event.
+    /// Private and only called by name, as an animation event.
     /// </summary>
     private void ClearPlayAnim()
     {

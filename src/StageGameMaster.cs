@@ -644,10 +644,10 @@ public class StageGameMaster : GameMaster
         // paid again only when the stage is past the stored clearNo.
         if (clearList.mapStageClear.Count == 0 || mapStageClear == null)
         {
-            MapStageClear test1 = new MapStageClear(
+            MapStageClear newClear = new MapStageClear(
                 MapStageController.mapId, MapStageController.selectedStageNo, MapStageController.selectedStageNo);
-            test1.SetStar(MapStageController.selectedStageNo, starCount);
-            clearList.mapStageClear.Add(test1);
+            newClear.SetStar(MapStageController.selectedStageNo, starCount);
+            clearList.mapStageClear.Add(newClear);
             GetCoin(clearReward);
         }
         else
