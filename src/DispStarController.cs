@@ -52,7 +52,7 @@ public class DispStarController : MonoBehaviour
     {
         MapStageClearList mapStageClearList = null;
         string serializeString = PlayerPrefs.GetString(
-            "MapStageClear", System.String.Empty);
+            Const.prefMapStageClear, System.String.Empty);
         if (serializeString != System.String.Empty)
         {
             mapStageClearList = JsonUtility.FromJson

@@ -45,8 +45,8 @@ public class GAManager : MonoBehaviour
         Parameter[] parameters = {
             new Parameter("Mode", GameMaster.mode),
             new Parameter("Level", level),
-            new Parameter("Play_Count", PlayerPrefs.GetInt("PlayCount", 0)),
-            new Parameter(FirebaseAnalytics.ParameterScore, PlayerPrefs.GetInt("HighScore" + GameMaster.mode + "_" + GameMaster.colCount, 0)),
+            new Parameter("Play_Count", PlayerPrefs.GetInt(Const.prefPlayCount, 0)),
+            new Parameter(FirebaseAnalytics.ParameterScore, PlayerPrefs.GetInt(Const.prefHighScore + GameMaster.mode + "_" + GameMaster.colCount, 0)),
         };
         FirebaseAnalytics.LogEvent("HighScore", parameters);
     }
@@ -69,7 +69,7 @@ public class GAManager : MonoBehaviour
     {
         Parameter[] parameters = {
             new Parameter("Langage", Application.systemLanguage.ToString()),
-            new Parameter("Play_Count", PlayerPrefs.GetInt("PlayCount", 0)),
+            new Parameter("Play_Count", PlayerPrefs.GetInt(Const.prefPlayCount, 0)),
         };
         FirebaseAnalytics.LogEvent("Jalratec_Page", parameters);
     }

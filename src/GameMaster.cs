@@ -120,18 +120,18 @@ public class GameMaster : MonoBehaviour
 
         GetCoin(0);
 
-        if (PlayerPrefs.HasKey("Save"))
+        if (PlayerPrefs.HasKey(Const.prefSave))
         {
             CreateAll();
             
         }
         else
         {
-            highScore = PlayerPrefs.GetInt("HighScore" + mode + "_" + colCount , 0);
+            highScore = PlayerPrefs.GetInt(Const.prefHighScore + mode + "_" + colCount , 0);
 
             CreateNumbers(); // 数字を作る
 
-            PlayerPrefs.SetInt("PlayCount", PlayerPrefs.GetInt("PlayCount", 0) + 1);
+            PlayerPrefs.SetInt(Const.prefPlayCount, PlayerPrefs.GetInt(Const.prefPlayCount, 0) + 1);
             highScoreText.text = highScore.ToString();
 
             if(resultBestText) resultBestText.text = highScore.ToString("#,##0");
@@ -154,7 +154,7 @@ public class GameMaster : MonoBehaviour
         }
 
         // トータルプレイ時間ロード
-        totalTime = PlayerPrefs.GetFloat("PlayTime", 0f);
+        totalTime = PlayerPrefs.GetFloat(Const.prefTotalPlayTime, 0f);
         
 
     
@@ -358,9 +358,9 @@ public class GameMaster : MonoBehaviour
         numbersInBoard.Add(nc);
         emptySquares[no].SetNumber(nc);
 
-        if (!PlayerPrefs.HasKey("GimmickTutorial" + DefaultSquare.SQUARE_TYPE.STONE.ToString()) && !isFinished)
+        if (!PlayerPrefs.HasKey(Const.prefGimmickTutorial + DefaultSquare.SQUARE_TYPE.STONE.ToString()) && !isFinished)
         {
-            PlayerPrefs.SetInt("GimmickTutorial" + DefaultSquare.SQUARE_TYPE.STONE.ToString(),1);
+            PlayerPrefs.SetInt(Const.prefGimmickTutorial + DefaultSquare.SQUARE_TYPE.STONE.ToString(),1);
             DispGimmickTutorial(DefaultSquare.SQUARE_TYPE.STONE);
         }
         
@@ -943,10 +943,10 @@ public class GameMaster : MonoBehaviour
 
     protected virtual void DispHighScore()
     {
-        int highS = PlayerPrefs.GetInt("HighScore" + mode + "_" + colCount, 0);
+        int highS = PlayerPrefs.GetInt(Const.prefHighScore + mode + "_" + colCount, 0);
         if (highS <= score)
         {
-            PlayerPrefs.SetInt("HighScore" + mode + "_" + colCount, score);
+            PlayerPrefs.SetInt(Const.prefHighScore + mode + "_" + colCount, score);
             highScoreText.text = score.ToString("#,##0");
             if (resultBestText) resultBestText.text = score.ToString("#,##0");
             isHighScore = true;
@@ -1093,9 +1093,9 @@ public class GameMaster : MonoBehaviour
     {
         FindObjectOfType<CoinMaster>().AddCoin(coin);
 
-        if (PlayerPrefs.HasKey("Save"))
+        if (PlayerPrefs.HasKey(Const.prefSave))
         {
-            PlayerPrefs.DeleteKey("Save");
+            PlayerPrefs.DeleteKey(Const.prefSave);
         }
 
         SaveTotalPlayTime();
@@ -1172,36 +1172,36 @@ public class GameMaster : MonoBehaviour
                 case 4:
                     if (mode == 0)
                     {
-                        id = "addition_endless4";
+                        id = Const.iosEndless4LeaderBoardId;
                     }
                     else
                     {
-                        id = "addition_speed4";
+                        id = Const.iosSpeed4LeaderBoardId;
                     }
                     break;
                 case 5:
                     if (mode == 0)
                     {
-                        id = "addition_endless5";
+                        id = Const.iosEndless5LeaderBoardId;
                     }
                     else
                     {
-                        id = "addition_speed5";
+                        id = Const.iosSpeed5LeaderBoardId;
                     }
                     break;
                 case 7:
                     if (mode == 0)
                     {
-                        id = "addition_endless7";
+                        id = Const.iosEndless7LeaderBoardId;
                     }
                     else
                     {
-                        id = "addition_speed7";
+                        id = Const.iosSpeed7LeaderBoardId;
                     }
                     break;
 
                 default:
-                    id = "addition_endless5";
+                    id = Const.iosEndless5LeaderBoardId;
                     break;
             }
         }
@@ -1248,7 +1248,7 @@ public class GameMaster : MonoBehaviour
     }
 
     public void SaveTotalPlayTime(){
-        PlayerPrefs.SetFloat("PlayTime",PlayerPrefs.GetFloat("PlayTime", 0f) +  playTime);
+        PlayerPrefs.SetFloat(Const.prefTotalPlayTime,PlayerPrefs.GetFloat(Const.prefTotalPlayTime, 0f) +  playTime);
     }
 
     private void ComboAnim()
@@ -1487,9 +1487,9 @@ public class GameMaster : MonoBehaviour
 
     public void DeleteSave()
     {
-        if (PlayerPrefs.HasKey("Save"))
+        if (PlayerPrefs.HasKey(Const.prefSave))
         {
-            PlayerPrefs.DeleteKey("Save");
+            PlayerPrefs.DeleteKey(Const.prefSave);
         }
     }
 
@@ -1551,7 +1551,7 @@ public class GameMaster : MonoBehaviour
     {
 
         string sd = JsonUtility.ToJson(sg);
-        PlayerPrefs.SetString("Save", sd);
+        PlayerPrefs.SetString(Const.prefSave, sd);
         PlayerPrefs.Save();
     }
 
@@ -1607,7 +1607,7 @@ public class GameMaster : MonoBehaviour
     {
 
         SaveGroup sg = null;
-        string sd = PlayerPrefs.GetString("Save", string.Empty);
+        string sd = PlayerPrefs.GetString(Const.prefSave, string.Empty);
         if (sd != string.Empty)
         {
             sg = JsonUtility.FromJson<SaveGroup>(sd);
@@ -1638,7 +1638,7 @@ public class GameMaster : MonoBehaviour
         }
         else
         {
-            highScore = PlayerPrefs.GetInt("HighScore" + mode + "_" + colCount, 0);
+            highScore = PlayerPrefs.GetInt(Const.prefHighScore + mode + "_" + colCount, 0);
         }
         highScoreText.text = highScore.ToString("#,##0");
         if (resultBestText) resultBestText.text = highScore.ToString("#,##0");

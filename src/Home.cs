@@ -36,8 +36,8 @@ public class Home : MonoBehaviour
     private void LoadTitle()
     {
         StartCoroutine(WaitExecute());
-        if (PlayerPrefs.HasKey("Save"))
-            PlayerPrefs.DeleteKey("Save");
+        if (PlayerPrefs.HasKey(Const.prefSave))
+            PlayerPrefs.DeleteKey(Const.prefSave);
 
         var gameMaster = FindObjectOfType<GameMaster>();
         if (gameMaster)

@@ -8,7 +8,7 @@ public class InitializeMaster : MonoBehaviour
     void Awake()
     {
 		// With no tutorial flag, the first run goes straight to stage 0 of the Normal map.
-		if (!PlayerPrefs.HasKey("Tutorial"))
+		if (!PlayerPrefs.HasKey(Const.prefTutorial))
 		{
 			SceneManager.LoadScene("stageMain");
 			MapStageController.selectedStageNo = 0;
@@ -17,12 +17,12 @@ public class InitializeMaster : MonoBehaviour
 		}
 
 		// Gives the first number design on first launch and stores it as the chosen one.
-		if (!PlayerPrefs.HasKey("NumberDesign"))
+		if (!PlayerPrefs.HasKey(Const.prefNumberDesign))
 		{
 			var iM = FindObjectOfType<ItemMaster>();
 			Item item = iM.GetItemList(Item.ITEM_TYPE.NUMBER_DESIGN)[0];
 			iM.inventory.IncreaseItem(item, 1);
-			PlayerPrefs.SetInt("NumberDesign", item.id);
+			PlayerPrefs.SetInt(Const.prefNumberDesign, item.id);
 		}
 
 		Social.localUser.Authenticate((success) =>
@@ -30,7 +30,7 @@ public class InitializeMaster : MonoBehaviour
 			Debug.Log("Auth Success: " + success);
 		});
 
-		if (PlayerPrefs.HasKey("Save"))
+		if (PlayerPrefs.HasKey(Const.prefSave))
 		{
 			Save save = LoadData();
 			// Resumes the saved scene; for stageMain it also restores the stage and map.
@@ -71,7 +71,7 @@ public class InitializeMaster : MonoBehaviour
     protected virtual SaveGroup LoadGroupData()
 	{
 		SaveGroup saveGroup = null;
-		string jsonString = PlayerPrefs.GetString("Save", string.Empty);
+		string jsonString = PlayerPrefs.GetString(Const.prefSave, string.Empty);
 		if (jsonString != string.Empty)
 		{
 			saveGroup = JsonUtility.FromJson<SaveGroup>(jsonString);

@@ -52,14 +52,14 @@ public class InventoryController
     private void SaveInventory()
     {
         string json = JsonUtility.ToJson(new Inventory() { items = items });
-        PlayerPrefs.SetString("Inventory", json);
+        PlayerPrefs.SetString(Const.prefInventory, json);
     }
 
     private Inventory LoadInventory()
     {
         Inventory inv;
         // An empty or missing key yields a fresh Inventory rather than parsing an empty string.
-        string json = PlayerPrefs.GetString("Inventory", string.Empty);
+        string json = PlayerPrefs.GetString(Const.prefInventory, string.Empty);
         if (json != string.Empty)
             inv = JsonUtility.FromJson<Inventory>(json);
         else

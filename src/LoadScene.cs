@@ -24,9 +24,9 @@ public class LoadScene : MonoBehaviour
     {
         if (sceneName == "map")
         {
-            if(PlayerPrefs.HasKey("Save"))
+            if(PlayerPrefs.HasKey(Const.prefSave))
             {
-                PlayerPrefs.DeleteKey("Save");
+                PlayerPrefs.DeleteKey(Const.prefSave);
             }
         }
         StartLoading();

@@ -211,7 +211,7 @@ public class StageGameMaster : GameMaster
     protected override IEnumerator StartGame()
     {
         //最初以外チュートリアル開始無し
-        if (PlayerPrefs.HasKey("Tutorial"))
+        if (PlayerPrefs.HasKey(Const.prefTutorial))
         {
             yield return base.StartGame();
         }
@@ -287,9 +287,9 @@ public class StageGameMaster : GameMaster
                 case DefaultSquare.SQUARE_TYPE.NOT_BREAK_STONE:
                     // Each gimmick tutorial shows only once per device; the flag is saved before
                     // the tutorial is displayed.
-                    if (!PlayerPrefs.HasKey("GimmickTutorial" + defSqu.type.ToString()))
+                    if (!PlayerPrefs.HasKey(Const.prefGimmickTutorial + defSqu.type.ToString()))
                     {
-                        PlayerPrefs.SetInt("GimmickTutorial" + defSqu.type.ToString(), 1);
+                        PlayerPrefs.SetInt(Const.prefGimmickTutorial + defSqu.type.ToString(), 1);
                         DispGimmickTutorial(defSqu.type);
                     }
                     // This stone always gets 99 and ignores the configured value.
@@ -297,41 +297,41 @@ public class StageGameMaster : GameMaster
                         NumberController.NUMBER_TYPE.OBSTACLE, defSqu.isTarget);
                     break;
                 case DefaultSquare.SQUARE_TYPE.RANDOM_CHANGE:
-                    if (!PlayerPrefs.HasKey("GimmickTutorial" + defSqu.type.ToString()))
+                    if (!PlayerPrefs.HasKey(Const.prefGimmickTutorial + defSqu.type.ToString()))
                     {
-                        PlayerPrefs.SetInt("GimmickTutorial" + defSqu.type.ToString(), 1);
+                        PlayerPrefs.SetInt(Const.prefGimmickTutorial + defSqu.type.ToString(), 1);
                         DispGimmickTutorial(defSqu.type);
                     }
                     CreateRandomChangeSquare(GetSquare(defSqu.X, defSqu.Y));
                     break;
                 case DefaultSquare.SQUARE_TYPE.MOVE:
-                    if (!PlayerPrefs.HasKey("GimmickTutorial" + defSqu.type.ToString()))
+                    if (!PlayerPrefs.HasKey(Const.prefGimmickTutorial + defSqu.type.ToString()))
                     {
-                        PlayerPrefs.SetInt("GimmickTutorial" + defSqu.type.ToString(), 1);
+                        PlayerPrefs.SetInt(Const.prefGimmickTutorial + defSqu.type.ToString(), 1);
                         DispGimmickTutorial(defSqu.type);
                     }
                     CreateMoveSquare(defSqu.value, GetSquare(defSqu.X, defSqu.Y));
                     break;
                 case DefaultSquare.SQUARE_TYPE.EXCHANGE:
-                    if (!PlayerPrefs.HasKey("GimmickTutorial" + defSqu.type.ToString()))
+                    if (!PlayerPrefs.HasKey(Const.prefGimmickTutorial + defSqu.type.ToString()))
                     {
-                        PlayerPrefs.SetInt("GimmickTutorial" + defSqu.type.ToString(), 1);
+                        PlayerPrefs.SetInt(Const.prefGimmickTutorial + defSqu.type.ToString(), 1);
                         DispGimmickTutorial(defSqu.type);
                     }
                     CreateExchangeSquare(GetSquare(defSqu.X, defSqu.Y));
                     break;
                 case DefaultSquare.SQUARE_TYPE.FALL:
-                    if (!PlayerPrefs.HasKey("GimmickTutorial" + defSqu.type.ToString()))
+                    if (!PlayerPrefs.HasKey(Const.prefGimmickTutorial + defSqu.type.ToString()))
                     {
-                        PlayerPrefs.SetInt("GimmickTutorial" + defSqu.type.ToString(), 1);
+                        PlayerPrefs.SetInt(Const.prefGimmickTutorial + defSqu.type.ToString(), 1);
                         DispGimmickTutorial(defSqu.type);
                     }
                     CreateFallSquare(GetSquare(defSqu.X, defSqu.Y));
                     break;
                 case DefaultSquare.SQUARE_TYPE.DYNAMITE:
-                    if (!PlayerPrefs.HasKey("GimmickTutorial" + defSqu.type.ToString()))
+                    if (!PlayerPrefs.HasKey(Const.prefGimmickTutorial + defSqu.type.ToString()))
                     {
-                        PlayerPrefs.SetInt("GimmickTutorial" + defSqu.type.ToString(), 1);
+                        PlayerPrefs.SetInt(Const.prefGimmickTutorial + defSqu.type.ToString(), 1);
                         DispGimmickTutorial(defSqu.type);
                     }
                     CreateDynamite(defSqu.value, GetSquare(defSqu.X, defSqu.Y));
@@ -672,7 +672,7 @@ public class StageGameMaster : GameMaster
         }
 
         string jsonStr = JsonUtility.ToJson(clearList);
-        PlayerPrefs.SetString("MapStageClear", jsonStr);
+        PlayerPrefs.SetString(Const.prefMapStageClear, jsonStr);
     }
 
     /// <summary>
@@ -683,7 +683,7 @@ public class StageGameMaster : GameMaster
     {
         MapStageClearList mapStageClearList = null;
         string serializeString = PlayerPrefs.GetString(
-            "MapStageClear", System.String.Empty);
+            Const.prefMapStageClear, System.String.Empty);
         if (serializeString != System.String.Empty)
         {
             mapStageClearList = JsonUtility.FromJson

@@ -37,10 +37,10 @@ public class StartController : MonoBehaviour
                     c = 7;
                     break;
             }
-            PlayerPrefs.SetInt("ColCount", dd.value);
+            PlayerPrefs.SetInt(Const.prefColCount, dd.value);
         }
         GameMaster.colCount = c;
-        PlayerPrefs.SetInt("Mode", GameMaster.mode);
+        PlayerPrefs.SetInt(Const.prefMode, GameMaster.mode);
         SceneManager.LoadScene("main");
     }
 }

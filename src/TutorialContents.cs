@@ -19,7 +19,7 @@ public class TutorialContents : MonoBehaviour
 
     private void Start()
     {
-        if (PlayerPrefs.HasKey("Tutorial"))
+        if (PlayerPrefs.HasKey(Const.prefTutorial))
         {
             gameObject.SetActive(false);
             return;
@@ -53,9 +53,9 @@ public class TutorialContents : MonoBehaviour
                 FindObjectOfType<StageGameMaster>().StartGameAfterTutorial();
             }
 
-            if (!PlayerPrefs.HasKey("Tutorial"))
+            if (!PlayerPrefs.HasKey(Const.prefTutorial))
             {
-                PlayerPrefs.SetInt("Tutorial", 1);
+                PlayerPrefs.SetInt(Const.prefTutorial, 1);
             }
         }
     }
