@@ -39,8 +39,7 @@ public class ItemMaster : MonoBehaviour
     /// </summary>
     private void MakeItems()
     {
-        // Id 0 is the only design with 0 in the seventh argument; the others carry their values in
-        // that position.
+        // Id 0 is the only free design; the eighth argument is the price.
         itemList.Add(new Item(0, Item.ITEM_TYPE.NUMBER_DESIGN, Item.ITEM_EFFECT.NONE, "DEFAULT", "DEFAULT", string.Empty, string.Empty, 0, 0, true, 0));
         itemList.Add(new Item(1, Item.ITEM_TYPE.NUMBER_DESIGN, Item.ITEM_EFFECT.NONE, "PASTEL", "PASTEL", string.Empty, string.Empty, 60, 0, true, 0));
         itemList.Add(new Item(2, Item.ITEM_TYPE.NUMBER_DESIGN, Item.ITEM_EFFECT.NONE, "DARK", "DARK", string.Empty, string.Empty, 60, 0, true, 0));
